@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class AppLoader : MonoBehaviour
+{
+
+    // Use this for initialization
+    private void Start()
+    {
+        StartCoroutine(LoadScene());    
+    }
+
+    // Update is called once per frame
+    private void Update() { }
+
+    System.Collections.IEnumerator LoadScene()
+    {
+        // Replaces the current scene, so this loader is destroyed once loading completes.
+        AsyncOperation mLoadOperation = Application.LoadLevelAsync("QR-Reader");
+        yield return mLoadOperation;
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.Rendering;
+
+namespace Vuforia {
+/// <summary>
+/// Concrete component for the abstract behaviour; the base class holds all logic.
+/// </summary>
+public class CylinderTargetBehaviour : CylinderTargetAbstractBehaviour
+{
+}
+}
