@@ -28,4 +28,9 @@ public partial class AssetBundleLoadAssetOperationSimulation : AssetBundleLoadAs
     {
         return true;
     }
+
+    public override T GetAsset<T>()
+    {
+        return m_SimulatedObject as T;
+    }
 }
