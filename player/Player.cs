@@ -28,17 +28,20 @@ public static class Player
             float[] latLon = location.Split(',').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
             Input.location.mData = new LocationInfo { latitude = latLon[0], longitude = latLon[1] };
         }
+        Input.deviceOrientation = DeviceOrientation.Portrait;
+        Screen.orientation = ScreenOrientation.Portrait;
         WWW.sHostMap.Clear();
         foreach (string pair in (setting("AR_HOSTS") ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries))
             WWW.sHostMap[pair.Split('=')[0]] = pair.Split('=')[1];
     }
 
-    /// <summary>A fresh start of the app: every static goes back to its first value, then the first
-    /// scene is built.</summary>
+    /// <summary>A fresh start of the app: the app's statics go back to their first values, the
+    /// stand-ins are new, then the first scene is loaded.</summary>
     public static void Boot()
     {
         Engine.Reset();
-        foreach (Type type in typeof(Player).Assembly.GetTypes().Where(t => t != typeof(Player) && !t.IsGenericTypeDefinition))
+        Type[] host = { typeof(Player), typeof(Program), typeof(Scenes), typeof(ServerStandIn) };
+        foreach (Type type in typeof(Player).Assembly.GetTypes().Where(t => t.Namespace == null && !host.Contains(t) && !t.IsGenericTypeDefinition))
             type.TypeInitializer?.Invoke(null, null);
         Vuforia.CameraDevice.Reset();
         Vuforia.TrackerManager.Reset();

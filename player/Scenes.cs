@@ -80,7 +80,6 @@ public static class Scenes
         GameObject scriptHolder = Node("ScriptHolder", null, false);
         GameObject arCamera = Node("ARCamera", null, false);
         GameObject template = Node("UserDefinedTarget", null, false);
-        GameObject cylinder = Node("CylinderTarget", null, false);
         GameObject canvasObject = Node("Canvas", null, false);
 
         // The Vuforia camera.
@@ -100,8 +99,6 @@ public static class Scenes
 
         template.AddComponent<ImageTargetBehaviour>();
         template.AddComponent<UserDefinedTrackableEventHandler>().mScriptHolder = scriptHolder;
-        cylinder.AddComponent<CylinderTargetBehaviour>();
-        cylinder.AddComponent<DefaultTrackableEventHandler>();
 
         // The UI.
         Canvas canvas = canvasObject.AddComponent<Canvas>();
@@ -216,7 +213,7 @@ public static class Scenes
         scriptHolder.AddComponent<SybeTecPlugin>();
         scriptHolder.AddComponent<QualityDialog>();
 
-        foreach (GameObject root in new[] { scriptHolder, arCamera, cylinder, canvasObject }) root.SetActive(true);
+        foreach (GameObject root in new[] { scriptHolder, arCamera, canvasObject }) root.SetActive(true);
     }
 
     /// <summary>The AR scene: its video, model, canvas and target, and the SybeTecUI buttons.</summary>
@@ -239,6 +236,7 @@ public static class Scenes
         GameObject target = Node("ImageTarget", root);
         target.AddComponent<ImageTargetBehaviour>().mTrackableName = "poster";
         target.AddComponent<TrackableEventHandler>().debug = caption;
+        target.AddComponent<DefaultTrackableEventHandler>();
 
         VideoController controller = ui.AddComponent<VideoController>();
         controller.mPlaySprite = Placeholder("play");

@@ -29,7 +29,7 @@ public class LRScrollController : MonoBehaviour {
 	/// then clears it.
 	/// </summary>
 	private static string mExternalUrl = string.Empty;
-	private List<CatalogItem> mItemList;
+	private List<CatalogItem> mItemList = new List<CatalogItem> ();
 	private float mBottomValueOfContent, mTopValueOfContent;
 	private JsonData jsonvale;
 	public int mProductPrefabHeight = 180, mDefaultPadding = 10;

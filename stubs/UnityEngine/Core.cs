@@ -138,11 +138,20 @@ namespace UnityEngine
                     .FirstOrDefault(x => x.Name == methodName && x.GetParameters().Length == (value == null ? 0 : 1));
                 if (m == null) continue;
                 received = true;
-                object[] args = value == null ? null : new[] { Convert.ChangeType(value, m.GetParameters()[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture) };
+                object[] args = value == null ? null : new[] { Argument(value, m.GetParameters()[0].ParameterType) };
                 try { m.Invoke(c, args); }
-                catch (TargetInvocationException e) { throw e.InnerException; }
+                catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
             }
             if (!received) Debug.Log("SendMessage " + methodName + " has no receiver on " + name);
+        }
+
+        /// <summary>A string from the player becomes the parameter's type; "X,Y" for a Vector2.</summary>
+        static object Argument(object value, Type type)
+        {
+            var culture = System.Globalization.CultureInfo.InvariantCulture;
+            if (type != typeof(Vector2) || !(value is string s)) return Convert.ChangeType(value, type, culture);
+            string[] xy = s.Split(',');
+            return new Vector2(float.Parse(xy[0], culture), float.Parse(xy[1], culture));
         }
     }
 
