@@ -63,8 +63,9 @@ public static class Player
                     for (int i = 0; i < frames; i++) Engine.Frame();
                     break;
                 case "press":
-                    GameObject target = GameObject.Find(words[1]);
-                    if (target == null) Console.WriteLine("no active object " + words[1]);
+                    // A button's event reaches its target even on an inactive object, as in Unity.
+                    GameObject target = GameObject.Find(words[1]) ?? Engine.Objects.FirstOrDefault(g => g.name == words[1]);
+                    if (target == null) Console.WriteLine("no object " + words[1]);
                     else target.SendMessage(words[2], words.Length > 3 ? string.Join(" ", words.Skip(3)) : null);
                     break;
                 case "camera":
@@ -143,8 +144,8 @@ public static class Player
                 case Vuforia.TrackableBehaviour b when b.TrackableName != string.Empty: parts.Add("target=" + b.TrackableName + " " + b.CurrentStatus); break;
                 case MaterialUI.NavDrawerConfig d: parts.Add(d.isOpen ? "open" : "closed"); break;
                 case MaterialUI.MenuArrowAnim m: parts.Add(m.showsArrow ? "arrow" : "menu"); break;
-                case RectTransform rt when rt.localScale != Vector3.one || rt.offsetMin.x != 0 || rt.offsetMin.y != 0:
-                    parts.Add("scale=" + rt.localScale.x.ToString("0.##", CultureInfo.InvariantCulture) + " offset=" + rt.offsetMin); break;
+                case RectTransform rt when rt.localScale != Vector3.one || rt.offsetMin.x != 0 || rt.offsetMin.y != 0 || rt.position.y != 0:
+                    parts.Add("y=" + rt.position.y + " scale=" + rt.localScale.x.ToString("0.##", CultureInfo.InvariantCulture) + " offset=" + rt.offsetMin); break;
             }
         }
         text.AppendLine(string.Join("  ", parts));

@@ -158,15 +158,16 @@ public static class Scenes
 
         Text message = Label(canvasObject, "MessageLabel", string.Empty);
         Image scanLine = Add<Image>(canvasObject, "ScanLine");
+        scanLine.canvasRenderer.SetAlpha(0.0f);
         GameObject captureButton = Node("CaptureButton", canvasObject, false);
         captureButton.AddComponent<Button>();
         captureButton.AddComponent<CaptureButtonEventHandler>().mScriptHolder = scriptHolder;
         NavDrawerConfig drawer = Add<NavDrawerConfig>(canvasObject, "NavDrawer");
         MenuArrowAnim menuArrow = Add<MenuArrowAnim>(canvasObject, "MenuArrow");
 
-        GameObject gallery = Node("Gallery", canvasObject);
+        GameObject gallery = Node("ImageSliderCanvas", canvasObject, false);
         SwipeImage swipe = gallery.AddComponent<SwipeImage>();
-        swipe.mImagesliderCanvas = Node("ImageSliderCanvas", gallery, false);
+        swipe.mImagesliderCanvas = gallery;
         swipe.mImage = Add<Image>(swipe.mImagesliderCanvas, "GalleryImage");
         swipe.mImage.rectTransform.sizeDelta = new Vector2(Screen.width, Screen.height);
         swipe.mImage.gameObject.AddComponent<ImageSliderLocal>().mImages = new[] { Placeholder("gallery0"), Placeholder("gallery1"), Placeholder("gallery2") };
@@ -230,6 +231,7 @@ public static class Scenes
         model.AddComponent<Renderer>().sharedMaterial = sceneMaterial;
         model.AddComponent<ChangeColorBall>();
         model.AddComponent<Shadow>();
+        Add<Renderer>(root, "Backdrop").sharedMaterial = sceneMaterial;
         GameObject sceneCanvas = Node("SceneCanvas", root);
         sceneCanvas.AddComponent<Canvas>();
         Text caption = Label(sceneCanvas, "Caption", "SybeTec");
