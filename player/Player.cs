@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
@@ -35,14 +36,24 @@ public static class Player
             WWW.sHostMap[pair.Split('=')[0]] = pair.Split('=')[1];
     }
 
-    /// <summary>A fresh start of the app: the app's statics go back to their first values, the
-    /// stand-ins are new, then the first scene is loaded.</summary>
+    static List<(FieldInfo field, object value)> sFirstValues;
+
+    /// <summary>A fresh start of the app: the scripts' statics go back to their first values (a
+    /// new empty collection for a collection), the stand-ins are new, then the first scene is
+    /// loaded.</summary>
     public static void Boot()
     {
         Engine.Reset();
-        Type[] host = { typeof(Player), typeof(Program), typeof(Scenes), typeof(ServerStandIn) };
-        foreach (Type type in typeof(Player).Assembly.GetTypes().Where(t => t.Namespace == null && !host.Contains(t) && !t.IsGenericTypeDefinition))
-            type.TypeInitializer?.Invoke(null, null);
+        if (sFirstValues == null)
+        {
+            Type[] host = { typeof(Player), typeof(Program), typeof(Scenes), typeof(ServerStandIn) };
+            sFirstValues = typeof(Player).Assembly.GetTypes()
+                .Where(t => (t.Namespace == null || t.Namespace == "Vuforia") && !host.Contains(t) && !t.IsGenericTypeDefinition)
+                .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                .Where(f => !f.IsLiteral && !f.IsInitOnly).Select(f => (f, f.GetValue(null))).ToList();
+        }
+        foreach (var (field, value) in sFirstValues)
+            field.SetValue(null, value is System.Collections.ICollection ? Activator.CreateInstance(value.GetType()) : value);
         Vuforia.CameraDevice.Reset();
         Vuforia.TrackerManager.Reset();
         Vuforia.BehaviourComponentFactory.Reset();

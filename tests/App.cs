@@ -64,6 +64,18 @@ public sealed class App : IDisposable
 
     public string Show() { return Player.Show(); }
 
+    /// <summary>The shown line of the first active object of that name, or null.</summary>
+    public string Line(string name)
+    {
+        return Show().Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l == name || l.StartsWith(name + "  "));
+    }
+
+    /// <summary>Scans a picture on the ScanningQR screen and lets the scene load.</summary>
+    public string Scan(string picture)
+    {
+        return Run("wait 1", "press ScreenManager ReloadScreen ScanningQR", "camera " + Picture(picture), "wait 3", "camera none");
+    }
+
     public string[] Recorded
     {
         get { string log = Path.Combine(ServerData, "requests.log"); return File.Exists(log) ? File.ReadAllLines(log) : new string[0]; }

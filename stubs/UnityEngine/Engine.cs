@@ -116,6 +116,7 @@ namespace UnityEngine
             PendingDestroy.Clear();
             Coroutines.Clear();
             sLoads.Clear();
+            AssetBundle.UnloadAll();
             Time.frameCount = 0;
             Random.sRandom = new System.Random(1);
             Input.ResetTouches();

@@ -60,6 +60,8 @@ namespace UnityEngine
         readonly List<string> mScenes = new List<string>();
         readonly Dictionary<string, string[]> mDependencies = new Dictionary<string, string[]>();
 
+        internal static void UnloadAll() { sLoaded.Clear(); }
+
         internal static bool HoldsScene(string scene) { return sLoaded.Any(b => b.mScenes.Contains(scene)); }
 
         /// <summary>Null when the data is not a bundle, or a bundle of that name is loaded already.</summary>
