@@ -28,12 +28,12 @@ public class GPSReader : MonoBehaviour
     {
         // This sends whatever coordinates GetLocation stored. They are read once at Start and
         // never refreshed.
-        StartCoroutine(mComunicator.SendLocation(LRCommon.LR_CURRENT_LONGITUDE, LRCommon.LR_CURRENT_LATITUDE));
+        StartCoroutine(mComunicator.SendLocation(LRCommon.LR_CURRENT_LATITUDE, LRCommon.LR_CURRENT_LONGITUDE));
     }
 
     void SendLocationPurchase()
     {
-        StartCoroutine(mComunicator.SendPurchaseHit(LRCommon.LR_CURRENT_LONGITUDE, LRCommon.LR_CURRENT_LATITUDE));
+        StartCoroutine(mComunicator.SendPurchaseHit(LRCommon.LR_CURRENT_LATITUDE, LRCommon.LR_CURRENT_LONGITUDE));
     }
 
     public IEnumerator GetLocation()

@@ -81,11 +81,11 @@ public sealed class App : IDisposable
         get { string log = Path.Combine(ServerData, "requests.log"); return File.Exists(log) ? File.ReadAllLines(log) : new string[0]; }
     }
 
-    public void StopServer() { Server.Dispose(); }
+    public void StopServer() { Server.Dispose(); Server = null; }
 
     public void Dispose()
     {
-        Server.Dispose();
+        Server?.Dispose();
         Console.SetOut(sConsole);
     }
 }

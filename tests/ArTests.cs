@@ -39,7 +39,7 @@ public class ArTests
             Assert.True(LRCommon.LR_USE_EXTENDED_TRACKING);
             Assert.True(LRCommon.LR_SCENE_MOVE_ENABLED);
             Assert.False(LRCommon.LR_DOWNLOADING_CANCEL);
-            Assert.Equal(new[] { "/location/1/6.9271/79.8612/Android" }, app.Recorded);
+            Assert.Equal(new[] { "/location/1/79.8612/6.9271/Android" }, app.Recorded);
         }
     }
 
