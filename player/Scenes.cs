@@ -117,7 +117,6 @@ public static class Scenes
         ads.mAdveriesmentHolder = home;
         ads.mNoInternet = Placeholder("noInternet");
         banner.gameObject.AddComponent<ImageSliderWeb>();
-        Label(home, "Tutorial", "Scan a code to see it come alive");
 
         GameObject settings = Node("Settings", screens, false);
         SettingsPannelManager settingsPanel = settings.AddComponent<SettingsPannelManager>();
@@ -126,13 +125,13 @@ public static class Scenes
         settingsPanel.mTelephoneDisplayText = Add<InputField>(settings, "PhoneDisplay").gameObject;
         settingsPanel.mPhoneValidationMsg = Label(settings, "PhoneValidationMsg", "Please enter a valid phone number").gameObject;
 
-        Label(Node("Help", screens, false), "HelpText", "Point the camera at a printed code");
+        Node("Help", screens, false);
 
         GameObject prefab = ProductItemPrefab();
         LRScrollController catalog = ScrollView(Node("Catalog", screens, false), "CatalogScrollView", "Catalog", prefab);
         LRScrollController brands = ScrollView(Node("Brands", screens, false), "BrandsScrollView", "Brands", prefab);
 
-        Label(Node("ScanningQR", screens, false), "ScanText", "Scanning");
+        Node("ScanningQR", screens, false);
 
         GameObject liveView = Node("LiveView", screens, false);
         LiveViewLoading loading = liveView.AddComponent<LiveViewLoading>();
