@@ -56,7 +56,6 @@ public static class Player
             field.SetValue(null, value is System.Collections.ICollection ? Activator.CreateInstance(value.GetType()) : value);
         Vuforia.CameraDevice.Reset();
         Vuforia.TrackerManager.Reset();
-        Vuforia.BehaviourComponentFactory.Reset();
         Scenes.Register();
         Application.LoadLevelAsync("Loader");
     }

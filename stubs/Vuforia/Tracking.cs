@@ -94,7 +94,6 @@ namespace Vuforia
         }
 
         public static IBehaviourComponentFactory Instance { get; set; } = new NullFactory();
-        public static void Reset() { Instance = new NullFactory(); }
     }
 
     /// <summary>Makes the project's own behaviour classes.</summary>
