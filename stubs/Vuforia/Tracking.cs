@@ -28,9 +28,8 @@ namespace Vuforia
 
     public class ObjectTarget : Trackable
     {
-        public bool ExtendedTracking { get; private set; }
-        public bool StartExtendedTracking() { ExtendedTracking = true; Debug.Log("Extended tracking started: " + Name); return true; }
-        public bool StopExtendedTracking() { ExtendedTracking = false; Debug.Log("Extended tracking stopped: " + Name); return true; }
+        public bool StartExtendedTracking() { Debug.Log("Extended tracking started: " + Name); return true; }
+        public bool StopExtendedTracking() { Debug.Log("Extended tracking stopped: " + Name); return true; }
     }
 
     public class ImageTarget : ObjectTarget { }
@@ -108,7 +107,6 @@ namespace Vuforia
     public class TrackableSource
     {
         internal string mName;
-        internal Image mPicture;
     }
 
     public class DataSet
@@ -150,7 +148,7 @@ namespace Vuforia
         public bool Build(string targetName, float sceneSizeWidth)
         {
             Image picture = CameraDevice.Instance.GetCameraImage(Image.PIXEL_FORMAT.GRAYSCALE);
-            mSource = picture == null ? null : new TrackableSource { mName = targetName, mPicture = picture };
+            mSource = picture == null ? null : new TrackableSource { mName = targetName };
             return mSource != null;
         }
 
@@ -159,17 +157,14 @@ namespace Vuforia
 
     public abstract class Tracker
     {
-        public bool IsActive { get; private set; }
-        public bool Start() { IsActive = true; return true; }
-        public void Stop() { IsActive = false; }
+        public bool Start() { return true; }
     }
 
     public class ObjectTracker : Tracker
     {
-        readonly List<DataSet> mActive = new List<DataSet>();
         public ImageTargetBuilder ImageTargetBuilder { get; } = new ImageTargetBuilder();
         public DataSet CreateDataSet() { return new DataSet(); }
-        public bool ActivateDataSet(DataSet dataSet) { mActive.Add(dataSet); return true; }
+        public bool ActivateDataSet(DataSet dataSet) { return true; }
     }
 
     public class StateManager

@@ -11,12 +11,10 @@ public class ServerStandIn : IDisposable
     readonly HttpListener mListener = new HttpListener();
     readonly string mDataFolder;
     public string LogPath { get; }
-    public int Port { get; }
 
     public ServerStandIn(string dataFolder, int port, string logPath)
     {
         mDataFolder = Path.GetFullPath(dataFolder);
-        Port = port;
         LogPath = logPath;
         mListener.Prefixes.Add("http://127.0.0.1:" + port + "/");
         mListener.Start();
