@@ -37,7 +37,8 @@ public static class LRCommon {
     /// </summary>
     public static void SetCurrentScenData(string url)
     {
-        LR_CURRENT_SCENE_ID = url.TrimEnd('/').Substring(url.TrimEnd('/').LastIndexOf('/') + 1);
+        string path = url.TrimEnd('/');
+        LR_CURRENT_SCENE_ID = path.Substring(path.LastIndexOf('/') + 1);
     }
 
     public static void ResetData()
