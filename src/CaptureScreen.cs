@@ -97,10 +97,11 @@ public class CaptureScreen : MonoBehaviour {
 		mCanvas.enabled = true;
 		try{
 			// The capture always lands in persistent storage first and is then moved to the
-			// gallery folder. If the move fails, the wait below never ends.
+			// gallery folder. If the move fails, the shot stays in persistent storage.
 			System.IO.File.Move (myDefaultLocation, myScreenshotLocation);
 		}catch(System.Exception e){
 			mDebug.Log (e.Message);
+			yield break;
 		}
 		while(!File.Exists(myScreenshotLocation)){
 			yield return new WaitForSeconds (1f);

@@ -41,9 +41,13 @@ public class LRHomeScreenAdvertiesmentManager : MonoBehaviour {
         StartCoroutine(GetAdvertiesmentUrls());
     }
 
+    /// <summary>
+    /// Disabling stops every coroutine, the rotation too; it starts again here once every banner
+    /// has loaded.
+    /// </summary>
     void OnEnable()
     {
-        mChanging = true;
+        mChanging = mAdvertiesments == null || System.Array.IndexOf(mAdvertiesments, null) >= 0;
     }
 
     // Update is called once per frame
@@ -124,7 +128,9 @@ public class LRHomeScreenAdvertiesmentManager : MonoBehaviour {
 
             if (www.error == null)
             {
-                mAdvertiesments[i] = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+                // Each read of www.texture makes a new texture, so it is read once.
+                Texture2D texture = www.texture;
+                mAdvertiesments[i] = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                 mIsError = false;
 
                 // The first banner is shown as soon as it arrives rather than after every image
@@ -139,6 +145,8 @@ public class LRHomeScreenAdvertiesmentManager : MonoBehaviour {
                 mCurrentAdvertiesment.sprite = mNoInternet;
                 mIsError = true;
                 mChanging = true;
+                // Update starts the reload, so this loader ends here.
+                yield break;
             }
         }
 
@@ -168,7 +176,8 @@ public class LRHomeScreenAdvertiesmentManager : MonoBehaviour {
 
     void CheckForImageSliding()
     {
-        if (Input.touchCount == 1)
+        // Swipes wait until the banner list has been fetched.
+        if (Input.touchCount == 1 && mAdvertiesments != null)
         {
             Touch touch = Input.touches[0];
 

@@ -22,7 +22,7 @@ public class LRUIOrientation : MonoBehaviour
 			mAnimator.SetTrigger("OnPortrait");
 			mIsPortrait=true;
 		}
-		else if(Input.deviceOrientation == DeviceOrientation.LandscapeLeft && mIsPortrait==true)
+		else if((Input.deviceOrientation == DeviceOrientation.LandscapeLeft || Input.deviceOrientation == DeviceOrientation.LandscapeRight) && mIsPortrait==true)
 		{
 			mAnimator.SetTrigger("OnLandscape");
 			mIsPortrait=false;

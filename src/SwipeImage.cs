@@ -171,7 +171,7 @@ public class SwipeImage : MonoBehaviour {
             Vector2 midpoint = new Vector2((vectorZero.x + vectorOne.x) / 2f, (vectorZero.y + vectorOne.y) / 2f);
 
             // Find the position in the previous frame of each touch.
-            if ((touchZero.phase == TouchPhase.Moved) && (touchZero.phase == TouchPhase.Moved))
+            if ((touchZero.phase == TouchPhase.Moved) && (touchOne.phase == TouchPhase.Moved))
             {
                 // Convert it to Game World coordinates.
                 midpoint = Camera.main.ScreenToWorldPoint(midpoint);

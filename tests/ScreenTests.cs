@@ -152,6 +152,8 @@ public class ScreenTests
             Assert.Contains("image=banner1.png", Swipe(app, 800, 300));
             Assert.Contains("image=banner3.png", Swipe(app, 300, 800));
             Assert.Contains("image=banner3.png", Swipe(app, 300, 400));
+            app.Run("press ScreenManager ReloadScreen Settings", "wait 1", "press ScreenManager Back", "wait 8");
+            Assert.Contains("image=banner1.png", app.Line("Banner"));
         }
     }
 
@@ -167,11 +169,23 @@ public class ScreenTests
         {
             app.Run("wait 1");
             Assert.Contains("image=noInternet", app.Line("Banner"));
+            Assert.DoesNotContain("Exception", app.Run("touch Began 800 500", "wait 0.1", "touch Ended 300 500", "wait 0.1"));
             File.WriteAllText(Path.Combine(app.ServerData, "get/0/promotions"), saved);
             app.Run("wait 5");
             Assert.Contains("image=noInternet", app.Line("Banner"));
             app.Run("wait 6");
             Assert.Contains("image=banner1.png", app.Line("Banner"));
+        }
+        string image = null;
+        using (var app = new App(editServerData: data => { image = Path.Combine(data, "images/banner2.png"); File.Move(image, image + ".x"); }))
+        {
+            app.Run("wait 3");
+            File.Move(image + ".x", image);
+            // The retry loads all three 10 s after the failure and then rotates every 7 s.
+            app.Run("wait 15");
+            Assert.Contains("image=banner2.png", app.Line("Banner"));
+            app.Run("wait 4");
+            Assert.Contains("image=banner2.png", app.Line("Banner"));
         }
     }
 
@@ -239,8 +253,9 @@ public class ScreenTests
     {
         using (var app = new App())
         {
-            app.Run("wait 0.5", "orientation LandscapeLeft", "wait 0.5", "orientation LandscapeRight", "wait 0.5", "orientation Portrait", "wait 0.5");
-            Assert.Contains("triggers=OnPortrait,OnLandscape,OnPortrait", app.Line("Canvas"));
+            app.Run("wait 0.5", "orientation LandscapeLeft", "wait 0.5", "orientation LandscapeRight", "wait 0.5", "orientation Portrait", "wait 0.5",
+                "orientation LandscapeRight", "wait 0.5");
+            Assert.Contains("triggers=OnPortrait,OnLandscape,OnPortrait,OnLandscape", app.Line("Canvas"));
         }
     }
 }
