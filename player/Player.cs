@@ -147,7 +147,8 @@ public static class Player
                 case Image i: parts.Add("image=" + (i.overrideSprite ?? i.sprite)?.name + " alpha=" + i.canvasRenderer.GetAlpha() + " color=" + i.color); break;
                 case InputField f: parts.Add("field=\"" + f.text + "\""); break;
                 case Renderer r: parts.Add("renderer " + (r.enabled ? "on" : "off") + " material=" + r.sharedMaterial.name + " " + r.sharedMaterial.color
-                    + (r.sharedMaterial.mainTexture != null ? " texture=" + r.sharedMaterial.mainTexture.name : "") + " mode=" + r.sharedMaterial.GetFloat("_Mode")); break;
+                    + (r.sharedMaterial.mainTexture != null ? " texture=" + r.sharedMaterial.mainTexture.name : "") + " mode=" + r.sharedMaterial.GetFloat("_Mode")
+                    + " queue=" + r.sharedMaterial.renderQueue + string.Concat(r.sharedMaterial.shaderKeywords.Select(k => " " + k))); break;
                 case Canvas v: parts.Add("canvas " + (v.enabled ? "on" : "off")); break;
                 case Animator a when a.triggers.Count > 0: parts.Add("triggers=" + string.Join(",", a.triggers)); break;
                 case VideoPlaybackBehaviour v: parts.Add("video " + v.VideoPlayer.GetStatus() + " file=" + v.VideoPlayer.FileName + " at " + v.VideoPlayer.GetCurrentPosition().ToString("0.#", CultureInfo.InvariantCulture) + "s volume=" + v.VideoPlayer.Volume.ToString("0.#", CultureInfo.InvariantCulture)); break;

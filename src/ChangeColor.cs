@@ -13,7 +13,7 @@ public class ChangeColor : MonoBehaviour {
 
 	public void ChangeColorGreen()
 	{
-		mat.color = Color.white;
+		mat.color = Color.green;
 	}
 
 	public void ChangeColorBlue()

@@ -104,8 +104,8 @@ public class Communicator : MonoBehaviour {
     public IEnumerator SendLocation(float lat, float lon){
         string request_url = LRCommon.LR_PUT_URL 
 			+ "/" + LRCommon.LR_CURRENT_SCENE_ID
-			+ "/" + lon
-			+ "/" + lat
+			+ "/" + lon.ToString(System.Globalization.CultureInfo.InvariantCulture)
+			+ "/" + lat.ToString(System.Globalization.CultureInfo.InvariantCulture)
 			+ "/" + Application.platform;
 
         mDebug.Log(request_url);
@@ -126,8 +126,8 @@ public class Communicator : MonoBehaviour {
         string request_url 
             = LRCommon.LR_PURCHASE_URL 
             + "/" + LRCommon.LR_CURRENT_SCENE_ID
-            + "/" + lon
-            + "/" + lat
+            + "/" + lon.ToString(System.Globalization.CultureInfo.InvariantCulture)
+            + "/" + lat.ToString(System.Globalization.CultureInfo.InvariantCulture)
             +"/"+Application.platform;
 
         WWW  request = new WWW (request_url);

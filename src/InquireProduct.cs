@@ -74,16 +74,16 @@ public class InquireProduct : MonoBehaviour {
     }
 
     /// <summary>
-    /// Phone number and message go into the URL path without escaping, so a message containing "/"
-    /// changes the path segments.
+    /// Phone number and message are escaped, so a "/", "?" or "#" in them stays inside their path
+    /// segment.
     /// </summary>
     public IEnumerator SendNotification(){
 
         string url
             = LRCommon.LR_SERVER_URL + "/message/"
             + LRCommon.LR_CURRENT_SCENE_ID + "/SybeTec Product Inquire/"
-            + mTelephoneNumber + "/"
-            + mMessage + "/"
+            + System.Uri.EscapeDataString(mTelephoneNumber) + "/"
+            + System.Uri.EscapeDataString(mMessage) + "/"
             + "0" + "/"
             + "0";
 

@@ -90,20 +90,19 @@ public class LRScanEffect : MonoBehaviour {
     /// </summary>
     public IEnumerator FindFeaturePoints(byte[] pixels, int width, int height)
     {
-        int width_scale = 0;
-        int height_scale = 0;
+        float width_scale = 0;
+        float height_scale = 0;
 
         if (Screen.orientation == ScreenOrientation.LandscapeRight)
         {
-            // Integer division, so the scale truncates; a 1080-wide screen over a 720-pixel
-            // dimension gives 1, not 1.5.
-            width_scale = Screen.width / height;
-            height_scale = Screen.height / width;
+            // Float division, so a 1080-wide screen over a 720-pixel dimension gives 1.5.
+            width_scale = (float)Screen.width / height;
+            height_scale = (float)Screen.height / width;
         }
         else
         {
-            width_scale = Screen.width / width;
-            height_scale = Screen.height / height;
+            width_scale = (float)Screen.width / width;
+            height_scale = (float)Screen.height / height;
         }
      
 
@@ -208,7 +207,7 @@ public class LRScanEffect : MonoBehaviour {
         dot.CrossFadeAlpha(0.0f, mLifeTime, false);
         yield return new WaitForSeconds(mLifeTime);
 
-        Destroy(dot);
+        Destroy(dot.gameObject);
     }
     
     /// <summary>

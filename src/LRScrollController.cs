@@ -146,8 +146,8 @@ public class LRScrollController : MonoBehaviour {
 			StartCoroutine (itemsPrefab.GetComponent<LoadItemsFromServer> ().SetDetailsOfItems (mItemList [i].url, (itemsPrefab.transform.FindChild ("Dynamic Image")).gameObject, (itemsPrefab.transform.FindChild ("LoadingAnim")).gameObject, (itemsPrefab.transform.FindChild ("Text")).gameObject, mItemList [i].name, jsonvale[i]["id"].ToString()));
 		}
 
-		// Collects every CatalogItem in the scene, not only those under mContent.
-		children = GameObject.FindGameObjectsWithTag ("CatalogItem");
+		// The items under mContent in the order they were created, the order of mItemList.
+		children = System.Array.ConvertAll (mContent.GetComponentsInChildren<LoadItemsFromServer> (), item => item.gameObject);
 		mCurrentLoadedItems = end;
 	}
 

@@ -77,7 +77,9 @@ public class LoadItemsFromServer : MonoBehaviour {
         }
         else
         {
-            img.sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));
+            // Each read of www.texture makes a new texture, so it is read once.
+            Texture2D texture = www.texture;
+            img.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
             textbox.GetComponent<Text>().text = itemname;
             // Only a successful load sets this, so failed items retry when the back button is
             // pressed.

@@ -56,10 +56,9 @@ public class VideoController : MonoBehaviour {
         {
             if (mVolume < 1.0f)
             {
-                // The player gets the value before the step. Starting from 1.0, VolumeDown applies
-                // 1.0 and stores 0.9, and the next press applies 0.9.
+                // Steps of 0.1 in float drift, so the value is kept within 0 to 1.
+                mVolume = Mathf.Clamp01(mVolume + 0.1f);
                 vpb.VideoPlayer.SetVolume(mVolume);
-                mVolume += 0.1f;
             }
         }
     }
@@ -70,8 +69,8 @@ public class VideoController : MonoBehaviour {
         {
             if (mVolume > 0.0f)
             {
+                mVolume = Mathf.Clamp01(mVolume - 0.1f);
                 vpb.VideoPlayer.SetVolume(mVolume);
-                mVolume -= 0.1f;
             }
         }
     }

@@ -14,12 +14,16 @@ public class ArTests
             Assert.Contains("ScanLine  y=", app.Line("ScanLine"));
             Assert.Contains("alpha=1", app.Line("ScanLine"));
             Assert.DoesNotContain("feature points: 0 ", app.Show());
+            // The 240-pixel picture scales by 1080 / 240 = 4.5 onto the screen, past 239 * 4.
+            Assert.Contains(UnityEngine.GameObject.FindGameObjectsWithTag("FeaturePoint"), dot => dot.transform.position.x > 960);
             Assert.Equal(LRCommon.LR_STATES.SCANNINGQR, LRCommon.LR_CURRENT_STATE);
 
             string log = app.Run("camera " + App.Picture("scene1"), "wait 1");
             Assert.Contains("Scene Name = SybeTec", log);
             Assert.NotNull(app.Line("LiveView"));
             Assert.Equal("1", LRCommon.LR_CURRENT_SCENE_ID);
+            app.Run("wait 1");
+            Assert.Contains("feature points: 0 ", app.Show());
         }
     }
 
@@ -174,7 +178,9 @@ public class ArTests
             Assert.Contains("video PLAYING", app.Line("Video"));
             Assert.Contains("image=pause", app.Line("PlayButton"));
 
-            app.Run("press SybeTecUI VolumeUp", "press SybeTecUI VolumeDown", "press SybeTecUI VolumeDown");
+            app.Run("press SybeTecUI VolumeUp", "press SybeTecUI VolumeDown");
+            Assert.Contains("volume=0.9", app.Line("Video"));
+            app.Run("press SybeTecUI VolumeDown", "press SybeTecUI VolumeUp");
             Assert.Contains("volume=0.9", app.Line("Video"));
             app.Run("press SybeTecUI ChannelUp");
             Assert.Contains("file=Kung_Fu_Panda_3.mp4", app.Line("Video"));
@@ -191,7 +197,7 @@ public class ArTests
             app.Scan("scene1");
             app.Run("press SybeTecUI ChangeColorOrange", "press SybeTecUI ChangeTexture 1", "press Model ChangeColorGreen");
             Assert.Contains("material=SceneMaterial RGBA(0.949, 0.608, 0.098, 1) texture=texture1", app.Line("Backdrop"));
-            Assert.Contains("material=SceneMaterial (Instance) RGBA(0, 1, 0, 1) mode=3", app.Line("Model"));
+            Assert.Contains("material=SceneMaterial (Instance) RGBA(0, 1, 0, 1) mode=3 queue=3000 _ALPHAPREMULTIPLY_ON", app.Line("Model"));
             Assert.Contains("OpenURL: https://www.arcatalog.example/shop", app.Run("press SybeTecUI OpenURL https://www.arcatalog.example/shop"));
         }
     }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -87,8 +88,8 @@ public class CatalogTests
             OpenProduct(app);
             app.Run("press InquireProduct PrepareInquireRequest");
             Assert.NotNull(app.Line("InquireBox"));
-            app.Run("press InquireProduct SetPhoneNumber 0712345678", "press InquireProduct SetMessage Is it in stock", "press InquireProduct SendInquireRequest", "wait 0.2");
-            Assert.Equal(new[] { "/message/101/SybeTec Product Inquire/0712345678/Is it in stock/0/0" }, app.Recorded);
+            app.Run("press InquireProduct SetPhoneNumber 0712345678", "press InquireProduct SetMessage Is it in stock?", "press InquireProduct SendInquireRequest", "wait 0.2");
+            Assert.Equal(new[] { "/message/101/SybeTec Product Inquire/0712345678/Is it in stock?/0/0" }, app.Recorded);
             Assert.Null(app.Line("InquireBox"));
             Assert.Contains("Inquire is succesfully sent", app.Line("SuccessText"));
             app.Run("press InquireProduct CloseSuccessMessage", "press InquireProduct PrepareInquireRequest");
@@ -131,10 +132,14 @@ public class CatalogTests
     [Fact]
     public void PurchaseSendsTheProductAndLocation()
     {
+        CultureInfo culture = CultureInfo.CurrentCulture;
         using (var app = new App(location: "7.5,80.25"))
         {
             OpenProduct(app);
+            // A device whose locale writes 7,5.
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             app.Run("press ScriptHolder TriggerOnPurchaseButtonPressed", "wait 0.2");
+            CultureInfo.CurrentCulture = culture;
             Assert.Equal(new[] { "/purchase/101/80.25/7.5/Android" }, app.Recorded);
         }
     }

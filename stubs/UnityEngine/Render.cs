@@ -37,18 +37,25 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, float> mFloats = new Dictionary<string, float>();
+        readonly List<string> mKeywords = new List<string>();
         public Color color = Color.white;
         public Texture mainTexture;
+        public int renderQueue = 2000;
 
         public Material(string name = "Material") { this.name = name; }
         public Material(Material source) : this(source.name + " (Instance)")
         {
             color = source.color;
             mainTexture = source.mainTexture;
+            renderQueue = source.renderQueue;
+            mKeywords.AddRange(source.mKeywords);
             foreach (var f in source.mFloats) mFloats[f.Key] = f.Value;
         }
 
         public void SetFloat(string property, float value) { mFloats[property] = value; }
+        public void SetInt(string property, int value) { mFloats[property] = value; }
+        public void EnableKeyword(string keyword) { if (!mKeywords.Contains(keyword)) mKeywords.Add(keyword); }
+        public string[] shaderKeywords { get { return mKeywords.ToArray(); } }
         public float GetFloat(string property) { return mFloats.TryGetValue(property, out float v) ? v : 0f; }
     }
 
@@ -90,4 +97,9 @@ namespace UnityEngine
         public void SetTrigger(string trigger) { mTriggers.Add(trigger); }
         internal override void OnCloned() { mTriggers = new List<string>(); }
     }
+}
+
+namespace UnityEngine.Rendering
+{
+    public enum BlendMode { One = 1, OneMinusSrcAlpha = 10 }
 }
