@@ -6,12 +6,13 @@ public class Shadow : MonoBehaviour {
 	void Start () {
         // Mode 3 is the Standard shader's Transparent mode; at runtime its blending, depth
         // writes, keyword and render queue are set here as well.
-        GetComponent<Renderer>().material.SetFloat("_Mode", 3.0f);
-        GetComponent<Renderer>().material.SetInt("_SrcBlend", (int)UnityEngine.Rendering.BlendMode.One);
-        GetComponent<Renderer>().material.SetInt("_DstBlend", (int)UnityEngine.Rendering.BlendMode.OneMinusSrcAlpha);
-        GetComponent<Renderer>().material.SetInt("_ZWrite", 0);
-        GetComponent<Renderer>().material.EnableKeyword("_ALPHAPREMULTIPLY_ON");
-        GetComponent<Renderer>().material.renderQueue = 3000;
+        Material material = GetComponent<Renderer>().material;
+        material.SetFloat("_Mode", 3.0f);
+        material.SetInt("_SrcBlend", (int)UnityEngine.Rendering.BlendMode.One);
+        material.SetInt("_DstBlend", (int)UnityEngine.Rendering.BlendMode.OneMinusSrcAlpha);
+        material.SetInt("_ZWrite", 0);
+        material.EnableKeyword("_ALPHAPREMULTIPLY_ON");
+        material.renderQueue = 3000;
 	
 	}
 }
