@@ -94,11 +94,11 @@ public class LRScrollController : MonoBehaviour {
 	/// back to 1 within 0.0001 then reloads the existing items once.
 	/// </summary>
 	public void LockScrollView(Vector2 position){
-		float x = position.y;
-		if (x > mRefreshThreashold) {
+		float y = position.y;
+		if (y > mRefreshThreashold) {
 			mIsRefreshing = true;
 		}
-		if (mIsRefreshing && Mathf.Abs (x - 1) < 0.0001f) {
+		if (mIsRefreshing && Mathf.Abs (y - 1) < 0.0001f) {
 			mDragged = true;
 		}
 
@@ -110,11 +110,11 @@ public class LRScrollController : MonoBehaviour {
 
 		Debug.Log ("xxxx = " + position.y);
 		// With 10 items loaded: (170 * 5 + 20) * y < 609 holds only while y < 0.7.
-		bool vBool = ((170 * Mathf.Ceil (mCurrentLoadedItems / 2f)) + 20) * position.y < 609;
+		bool vNearBottom = ((170 * Mathf.Ceil (mCurrentLoadedItems / 2f)) + 20) * position.y < 609;
 
 		// The next batch is the rest of the list, capped at 10. It is 0 once everything is loaded.
 		int vNumberOfObjects = (int)Mathf.Min ((mNumberOfProducts - mStartLoadingFrom), NO_OF_LOADED_PRODUCTS_AT_A_TIME);
-		if (position.y > 0 && vBool && vNumberOfObjects > -1) {
+		if (position.y > 0 && vNearBottom && vNumberOfObjects > -1) {
 			
 			CreateProducts (mStartLoadingFrom, mStartLoadingFrom + vNumberOfObjects);
 			Debug.Log ("start = " + mStartLoadingFrom + "x= " + vNumberOfObjects);

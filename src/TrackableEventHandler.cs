@@ -71,16 +71,16 @@ public class TrackableEventHandler : MonoBehaviour, ITrackableEventHandler
             {
                 if (vpb.VideoPlayer.IsPlayableOnTexture())
                 {
-                    VideoPlayerHelper.MediaState timer = vpb.VideoPlayer.GetStatus();
+                    VideoPlayerHelper.MediaState state = vpb.VideoPlayer.GetStatus();
                     // Resume from the stored position; a finished video restarts from 0. Other
                     // states are left untouched.
-                    if (timer == VideoPlayerHelper.MediaState.PAUSED ||
-                        timer == VideoPlayerHelper.MediaState.READY ||
-                        timer == VideoPlayerHelper.MediaState.STOPPED)
+                    if (state == VideoPlayerHelper.MediaState.PAUSED ||
+                        state == VideoPlayerHelper.MediaState.READY ||
+                        state == VideoPlayerHelper.MediaState.STOPPED)
                     {
                         vpb.VideoPlayer.Play(false, vpb.VideoPlayer.GetCurrentPosition());
                     }
-                    else if (timer == VideoPlayerHelper.MediaState.REACHED_END)
+                    else if (state == VideoPlayerHelper.MediaState.REACHED_END)
                     {
                         vpb.VideoPlayer.Play(false, 0);
                     }

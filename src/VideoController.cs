@@ -99,15 +99,15 @@ public class VideoController : MonoBehaviour {
         VideoPlaybackBehaviour vpb = GameObject.Find("SybeTec").GetComponentInChildren<VideoPlaybackBehaviour>();
         if (vpb != null)
         {
-            VideoPlayerHelper.MediaState timer = vpb.VideoPlayer.GetStatus();
+            VideoPlayerHelper.MediaState state = vpb.VideoPlayer.GetStatus();
             // Only PLAYING and PAUSED toggle; any other state ignores the tap and keeps the icon.
             // The icon shows what the next tap will do.
-            if (timer == VideoPlayerHelper.MediaState.PLAYING)
+            if (state == VideoPlayerHelper.MediaState.PLAYING)
             {
                 vpb.VideoPlayer.Pause();
                 mPlayButton.image.overrideSprite = mPlaySprite;
             }
-            else if (timer == VideoPlayerHelper.MediaState.PAUSED)
+            else if (state == VideoPlayerHelper.MediaState.PAUSED)
             {
                 vpb.VideoPlayer.Play(false, vpb.VideoPlayer.GetCurrentPosition());
                 mPlayButton.image.overrideSprite = mPauseSprite;
