@@ -15,7 +15,6 @@ public class AppLoader : MonoBehaviour
     System.Collections.IEnumerator LoadScene()
     {
         // Replaces the current scene, so this loader is destroyed once loading completes.
-        AsyncOperation mLoadOperation = Application.LoadLevelAsync("QR-Reader");
-        yield return mLoadOperation;
+        yield return Application.LoadLevelAsync("QR-Reader");
     }
 }

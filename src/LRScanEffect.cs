@@ -186,7 +186,7 @@ public class LRScanEffect : MonoBehaviour {
     /// </summary>
     IEnumerator AnimateFeaturePoint(Vector3 position)
     {
-        Image dot = Instantiate(mDot) as Image;
+        Image dot = Instantiate(mDot);
         dot.rectTransform.SetParent(mCanvasTransform);
         dot.rectTransform.position = position;
         dot.rectTransform.localScale *= 1.5f;

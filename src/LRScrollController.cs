@@ -138,7 +138,7 @@ public class LRScrollController : MonoBehaviour {
 		}
 
 		for (int i=start; i< end; i++) {
-			GameObject itemsPrefab = (GameObject)GameObject.Instantiate (mProductPrefab);
+			GameObject itemsPrefab = GameObject.Instantiate (mProductPrefab);
 			// SetParent keeps world scale by default, which can change localScale, so it is reset
 			// to 1.
 			itemsPrefab.transform.SetParent (mContent.transform);
@@ -262,7 +262,6 @@ public class LRScrollController : MonoBehaviour {
 
 	public void LoadObjectOrCatalog(string id){
 		Debug.Log ("Catagory = " + mLoadingCatagory);
-		string url = string.Empty;
 		
 		if (mLoadingCatagory == "Catalog") {
 			ViewProductPage(id);

@@ -17,8 +17,7 @@ public class LiveViewLoading : MonoBehaviour {
         if (mBackground.activeSelf)
         {
             // Progress runs from 0 to 1; 0.427 shows "42%", because the cast truncates.
-            int st = (int)(LRCommon.LR_DOWNLOAD_PROGRESS * 100);
-            mLoadingText.GetComponent<Text>().text = st + "%";
+            mLoadingText.GetComponent<Text>().text = (int)(LRCommon.LR_DOWNLOAD_PROGRESS * 100) + "%";
         }
 	}
 

@@ -56,8 +56,7 @@ public class LoadItemsFromServer : MonoBehaviour {
         //Set Loading animation as default
         loadinganim.GetComponent<Image>().sprite = mLoadIcon;
         // Start downloading 
-        GameObject dimg = dynamicimage;
-        Image img = dimg.GetComponent<Image>();
+        Image img = dynamicimage.GetComponent<Image>();
         WWW www = new WWW(url);
         yield return www;
 
@@ -71,7 +70,7 @@ public class LoadItemsFromServer : MonoBehaviour {
         {
             img.sprite = null;
             loadinganim.GetComponent<Image>().sprite = null;
-             dimg.GetComponent<Image>().sprite = mNoConnection;
+             dynamicimage.GetComponent<Image>().sprite = mNoConnection;
              loadinganim.GetComponent<Image>().CrossFadeAlpha(0f, 1f, false);
              textbox.GetComponent<Text>().text = "No internet Connection";
         }

@@ -113,8 +113,6 @@ public class QRCodeScanner : MonoBehaviour {
     /// </summary>
     public void Restart()
 	{
-        
-        Vuforia.ObjectTracker tracker = Vuforia.TrackerManager.Instance.GetTracker<Vuforia.ObjectTracker>();
         StartCoroutine(mScriptHolder.GetComponent<LRTrackableEventHandler>().DestroyTrackableBehavior());
         Destroy(GameObject.Find("SybeTecUI"));
         Destroy(GameObject.Find("AssetBundleManager"));

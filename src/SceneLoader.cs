@@ -78,7 +78,7 @@ public class SceneLoader : BaseLoader {
                 string path = Application.persistentDataPath + "/" + datasetName + ".xml";
                 // The result is not checked; a failed download or load still goes on to the
                 // trackable setup and scene load.
-                bool success = LoadDataSet(path, VuforiaUnity.StorageType.STORAGE_ABSOLUTE);
+                LoadDataSet(path, VuforiaUnity.StorageType.STORAGE_ABSOLUTE);
 
                 yield return StartCoroutine(mScriptHolder.GetComponent<LRTrackableEventHandler>().InitTrackableBehavior());
 

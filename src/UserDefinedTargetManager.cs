@@ -38,7 +38,7 @@ public class UserDefinedTargetManager : MonoBehaviour {
         {
             Destroy(mLastTarget);
         }
-        mLastTarget = (GameObject)Instantiate(mTargetTemplate);
+        mLastTarget = Instantiate(mTargetTemplate);
         mDataSet.CreateTrackable(tracker.ImageTargetBuilder.GetTrackableSource(), mLastTarget);
         mLastTarget.SetActive(true);
         tracker.Start();
