@@ -2,7 +2,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-/// <summary>Scanning a code and the AR scene: J3 to J9, J21, J22.</summary>
+/// <summary>Scanning a code and the AR scene.</summary>
 public class ArTests
 {
     [Fact]

@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-/// <summary>Catalog, Brands, Product page, inquiry and purchase: J13 to J16.</summary>
+/// <summary>Catalog, Brands, Product page, inquiry and purchase.</summary>
 public class CatalogTests
 {
     static int Count(string text, string part) { return text.Split(part).Length - 1; }

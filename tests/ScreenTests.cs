@@ -2,8 +2,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-/// <summary>Screens, Home banners, Settings, gallery and the live view buttons: J2, J10 to J12,
-/// J17 to J20.</summary>
+/// <summary>Screens, Home banners, Settings, gallery and the live view buttons.</summary>
 public class ScreenTests
 {
     [Fact]
