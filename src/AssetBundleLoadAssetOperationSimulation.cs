@@ -8,7 +8,7 @@ public abstract class AssetBundleLoadAssetOperation : AssetBundleLoadOperation
     protected AssetBundleLoadAssetOperation() { }
 }
 
-public partial class AssetBundleLoadAssetOperationSimulation : AssetBundleLoadAssetOperation
+public class AssetBundleLoadAssetOperationSimulation : AssetBundleLoadAssetOperation
 {
     UnityEngine.Object m_SimulatedObject;
 
