@@ -77,8 +77,7 @@ public class AssetBundleManager : MonoBehaviour
             {
                 return bundle;
             }
-            LoadedAssetBundle dependentBundle;
-            if (!m_LoadedAssetBundles.TryGetValue(dependency, out dependentBundle))
+            if (!m_LoadedAssetBundles.ContainsKey(dependency))
             {
                 return null;
             }

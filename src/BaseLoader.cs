@@ -9,11 +9,7 @@ public class BaseLoader : MonoBehaviour {
     protected IEnumerator Initialize(string baseUrl)
     {
         AssetBundleManager.SetSourceAssetBundleURL(baseUrl);
-        AssetBundleLoadManifestOperation request = AssetBundleManager.Initialize();
-        if (request != null)
-        {
-            yield return StartCoroutine(request);
-        }
+        yield return StartCoroutine(AssetBundleManager.Initialize());
     }
 
     /// <summary>
@@ -21,11 +17,6 @@ public class BaseLoader : MonoBehaviour {
     /// </summary>
     protected IEnumerator LoadLevel(string assetBundleName, string levelName, bool isAdditive)
     {
-        AssetBundleLoadOperation request = AssetBundleManager.LoadLevelAsync(assetBundleName, levelName, isAdditive);
-        if (request == null)
-        {
-            yield break;
-        }
-        yield return StartCoroutine(request);
+        yield return StartCoroutine(AssetBundleManager.LoadLevelAsync(assetBundleName, levelName, isAdditive));
     }
 }
