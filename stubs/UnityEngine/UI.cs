@@ -55,5 +55,3 @@ namespace UnityEngine.Networking { /// <summary>Present so the scripts' using li
     public class UnityWebRequest { } }
 namespace UnityEngine.Playables { /// <summary>Present so the scripts' using line compiles.</summary>
     public class PlayableDirector { } }
-namespace UnityEngine.Rendering { /// <summary>Present so the scripts' using line compiles.</summary>
-    public enum ShadowCastingMode { Off, On } }
